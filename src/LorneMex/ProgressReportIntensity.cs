@@ -1,0 +1,11 @@
+namespace LorneMex
+{
+    /// <summary>
+    /// Two levels of how intensively progress is reported.
+    /// </summary>
+    public enum ProgressReportIntensity
+    {
+        Optimized,
+        Intensive
+    }
+}
