@@ -1019,8 +1019,8 @@ namespace Tao.ViewModels
                     // Ping reads only the header, so the dimensions are known without decoding
                     // pixels.
                     tmp.Ping(filename);
-                    int width = tmp.Width;
-                    int height = tmp.Height;
+                    int width = (int)tmp.Width;
+                    int height = (int)tmp.Height;
                     // For EXIF orientations that rotate by 90 degrees, width and height are
                     // swapped to show the upright size.
                     if (IsTransposed(tmp.Orientation))
