@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -91,6 +90,20 @@ namespace Tao.Tests
                 // The black text darkens the middle of the sky-blue image.
                 Assert.Contains(wide.Histogram().Keys, c => c.R < 60 && c.G < 60 && c.B < 60);
             }
+        }
+
+        [Fact]
+        public void ACancelledBatchStartsNoFileAndStillReturnsItsCounts()
+        {
+            List<string> files = new List<string> { MakeImage("a.png", 10, 10), MakeImage("b.png", 10, 10) };
+            string output = Path.Combine(_folder, "out");
+            Directory.CreateDirectory(output);
+            OptionsView options = new OptionsView { OutputFolder = output };
+
+            object result = Invoke("ProcessBatch", files, options, new CancellationToken(true), new Progress<int>());
+
+            Assert.Equal(0, Field<int>(result, "Attempted"));
+            Assert.Empty(Directory.GetFiles(output));
         }
 
         [Theory]
