@@ -27,9 +27,8 @@ namespace Tao
 
         protected override void OnStartup(StartupEventArgs e)
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Tao");
-            Directory.CreateDirectory(folder);
-            dbConn = "Filename=" + Path.Combine(folder, "Tao.db");
+            Directory.CreateDirectory(LogHelper.DataFolder);
+            dbConn = "Filename=" + Path.Combine(LogHelper.DataFolder, "Tao.db");
             using (LocalDatabase db = new LocalDatabase(dbConn))
             {
                 var settings = db.GetCollection<AppSetting>("AppSetting");
