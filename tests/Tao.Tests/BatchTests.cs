@@ -92,6 +92,44 @@ namespace Tao.Tests
             }
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ProcessBatchWritesAPhotoTurnedByItsExifOrientationUpright(bool stripExif)
+        {
+            // Stored 64x48, shown upright as 48x64; RightTop puts the stored top edge on the right.
+            string photo = Path.Combine(_folder, "phone.jpg");
+            using (MagickImage image = new MagickImage(MagickColors.SkyBlue, 64, 48))
+            using (MagickImage band = new MagickImage(MagickColors.Red, 64, 8))
+            {
+                image.Composite(band, Gravity.North, CompositeOperator.Over);
+                ExifProfile exif = new ExifProfile();
+                exif.SetValue(ExifTag.Orientation, (ushort)OrientationType.RightTop);
+                image.SetProfile(exif);
+                image.Orientation = OrientationType.RightTop;
+                image.Write(photo);
+            }
+            string output = Path.Combine(_folder, "out");
+            Directory.CreateDirectory(output);
+            OptionsView options = new OptionsView
+            {
+                OutputFolder = output, OutputFormat = "JPG", OutputStripExif = stripExif,
+                ResizeChecked = true, ResizeMode = "Resize", ResizeType = "FixedWidth", ResizeWidth = 30
+            };
+
+            Invoke("ProcessBatch", new List<string> { photo }, options, CancellationToken.None, new Progress<int>());
+
+            using (MagickImage written = new MagickImage(Path.Combine(output, "phone.jpg")))
+            {
+                Assert.Equal((30u, 40u), (written.Width, written.Height));
+                Assert.False((bool)Invoke("IsTransposed", written.Orientation));
+                IPixel<byte> right = written.GetPixels().GetPixel(28, 20);
+                IPixel<byte> left = written.GetPixels().GetPixel(1, 20);
+                Assert.True(right.GetChannel(0) > 200 && right.GetChannel(2) < 80);
+                Assert.True(left.GetChannel(2) > 200);
+            }
+        }
+
         [Fact]
         public void ACancelledBatchStartsNoFileAndStillReturnsItsCounts()
         {

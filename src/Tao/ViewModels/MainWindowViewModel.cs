@@ -942,6 +942,7 @@ namespace Tao.ViewModels
                             using (MagickImage image = new MagickImage(filename))
                             {
                                 ExifProfile exifProfile = image.GetExifProfile() as ExifProfile;
+                                image.AutoOrient();
                                 processor.Apply(image);
                                 string newFilename = rename
                                     ? MainHelper.ChangeFilename(Path.GetFileName(filename), options,
