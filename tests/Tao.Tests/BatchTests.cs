@@ -77,6 +77,7 @@ namespace Tao.Tests
             object result = Invoke("ProcessBatch", files, options, CancellationToken.None, new Progress<int>());
 
             Assert.Equal(3, Field<int>(result, "Attempted"));
+            Assert.Equal(3, Field<int>(result, "NextIndex"));
             Assert.Equal(2, Field<int>(result, "Succeeded"));
             Assert.Equal(new[] { files[1] }, Field<List<string>>(result, "Failed"));
             Assert.Equal(new[] { "photo_05.jpg", "photo_07.jpg" },

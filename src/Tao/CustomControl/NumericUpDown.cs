@@ -228,8 +228,20 @@ namespace Tao.CustomControl
             if (string.IsNullOrWhiteSpace(text) || text == "-")
                 return;
 
+            // The flag is held while Value is set, so a clamped or rounded result does not
+            // rewrite the box mid-typing; leaving the box shows it.
             if (TryParse(text, out double result))
-                Value = result;
+            {
+                _updatingText = true;
+                try
+                {
+                    Value = result;
+                }
+                finally
+                {
+                    _updatingText = false;
+                }
+            }
         }
 
         /// <summary>
@@ -255,11 +267,11 @@ namespace Tao.CustomControl
 
         /// <summary>
         /// The flag is reset in finally so an exception while formatting cannot leave text parsing
-        /// switched off.
+        /// switched off. While the flag is held the box keeps what the user typed.
         /// </summary>
         private void UpdateText()
         {
-            if (_textBox == null)
+            if (_textBox == null || _updatingText)
                 return;
 
             _updatingText = true;

@@ -60,6 +60,8 @@ namespace Tao.ViewModels
         private sealed class BatchResult
         {
             public int Attempted;
+            // One past the highest list index started; parallel workers start scattered indices.
+            public int NextIndex;
             public int Succeeded;
             public readonly System.Collections.Generic.List<string> Failed =
                 new System.Collections.Generic.List<string>();
@@ -514,10 +516,10 @@ namespace Tao.ViewModels
                             ProcessBatch(files, options, token, progress));
                         if (numbered)
                         {
-                            // The counter moves forward by Attempted, not by Succeeded. Every
-                            // index that was tried has used up its number, so the next run does
-                            // not reuse a number that already went to a file.
-                            OptionsView.RenameStartNo = options.RenameStartNo + result.Attempted;
+                            // The counter moves past the highest index tried, not by Succeeded.
+                            // Every index that was tried has used up its number, so the next run
+                            // does not reuse a number that already went to a file.
+                            OptionsView.RenameStartNo = options.RenameStartNo + result.NextIndex;
                         }
                         ProgressView.Showing = false;
                         if (result.Failed.Count > 0)
@@ -933,9 +935,10 @@ namespace Tao.ViewModels
                         // ones finish. Parallel.For can also throw OperationCanceledException,
                         // which is swallowed below so the partial counts are still returned.
                         if (token.IsCancellationRequested) { return; }
-                        // Counted before any work starts, so Attempted also includes files that
-                        // later fail. The caller moves the rename counter forward by this amount.
+                        // Counted before any work starts, so Attempted and NextIndex also include
+                        // files that later fail. The caller moves the rename counter to NextIndex.
                         Interlocked.Increment(ref attempted);
+                        lock (result) { result.NextIndex = Math.Max(result.NextIndex, index + 1); }
                         string filename = files[index];
                         try
                         {
