@@ -127,7 +127,7 @@ namespace Tao.Helper
         /// {time} the EXIF DateTimeOriginal, else fileTime. Other text stays; characters not
         /// allowed in file names become '_'.
         /// </summary>
-        public static string ChangeFilename(string originalName, OptionsView options, ExifProfile exifProfile,
+        public static string ChangeFilename(string originalName, OptionsView options, IExifProfile exifProfile,
             int number, DateTime fileTime)
         {
             DateTime time = fileTime;

@@ -63,8 +63,7 @@ namespace Tao.ViewModels
             // One past the highest list index started; parallel workers start scattered indices.
             public int NextIndex;
             public int Succeeded;
-            public readonly System.Collections.Generic.List<string> Failed =
-                new System.Collections.Generic.List<string>();
+            public readonly List<string> Failed = new List<string>();
         }
 
         public int pageSize = 20;
@@ -650,8 +649,8 @@ namespace Tao.ViewModels
         {
             try
             {
-                if (string.IsNullOrWhiteSpace(folder) || !System.IO.Path.IsPathRooted(folder)) { return false; }
-                return System.IO.Directory.Exists(System.IO.Path.GetPathRoot(folder));
+                if (string.IsNullOrWhiteSpace(folder) || !Path.IsPathRooted(folder)) { return false; }
+                return Directory.Exists(Path.GetPathRoot(folder));
             }
             catch { return false; }
         }
@@ -836,7 +835,7 @@ namespace Tao.ViewModels
             {
                 // The EXIF profile is read before AutoOrient so that rename masks can use the
                 // original metadata.
-                ExifProfile exifProfile = image.GetExifProfile() as ExifProfile;
+                IExifProfile exifProfile = image.GetExifProfile();
                 image.AutoOrient();
                 result.Original = new ImageInfoView
                 {
@@ -944,7 +943,7 @@ namespace Tao.ViewModels
                         {
                             using (MagickImage image = new MagickImage(filename))
                             {
-                                ExifProfile exifProfile = image.GetExifProfile() as ExifProfile;
+                                IExifProfile exifProfile = image.GetExifProfile();
                                 image.AutoOrient();
                                 processor.Apply(image);
                                 string newFilename = rename
@@ -1067,8 +1066,7 @@ namespace Tao.ViewModels
         /// </summary>
         private static bool IsTransposed(OrientationType orientation)
         {
-            int value = (int)orientation;
-            return value >= (int)OrientationType.LeftTop && value <= (int)OrientationType.LeftBottom;
+            return orientation >= OrientationType.LeftTop && orientation <= OrientationType.LeftBottom;
         }
         #endregion
     }
